@@ -152,6 +152,8 @@ public class SpawnerController : MonoBehaviour
         else if (!isStopped) // last iteration!
         {
             isStopped = true;
+            // Every rabbit may already be killed or through, and nothing else would check then.
+            CheckHidden();
         }
 
 
