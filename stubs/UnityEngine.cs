@@ -236,6 +236,7 @@ namespace UnityEngine {
 		internal static List<GameObject> objects = new List<GameObject>();
 		static List<IEnumerator> coroutines = new List<IEnumerator>();
 		static Dictionary<(System.Type, string), MethodInfo> methods = new Dictionary<(System.Type, string), MethodInfo>();
+		static Dictionary<System.Type, int> orders = new Dictionary<System.Type, int>();
 
 		/// <summary>Empties the scene.</summary>
 		public static void Reset() {
@@ -246,12 +247,18 @@ namespace UnityEngine {
 		/// <summary>One frame: Start where it has not run, then FixedUpdate, Update, the animators and, at the end of the frame, the coroutines.</summary>
 		public static void Frame() {
 			var live = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).ToList();
-			var scripts = live.OfType<MonoBehaviour>().OrderBy(b => b.GetType().GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0).ToList();
+			var scripts = live.OfType<MonoBehaviour>().OrderBy(Order).ToList();
 			foreach (var b in scripts) if (Live(b) && !b.started) { b.started = true; Call(b, "Start"); }
 			foreach (var b in scripts) if (Live(b) && b.started) Call(b, "FixedUpdate");
 			foreach (var b in scripts) if (Live(b) && b.started) Call(b, "Update");
 			foreach (var a in live.OfType<Animator>()) if (Live(a)) a.Tick();
 			foreach (var c in coroutines.ToList()) if (!c.MoveNext()) coroutines.Remove(c);
+		}
+
+		static int Order(MonoBehaviour b) {
+			var type = b.GetType();
+			if (!orders.TryGetValue(type, out var order)) orders[type] = order = type.GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0;
+			return order;
 		}
 
 		static bool Live(Behaviour b) { return b.enabled && b.gameObject.activeInHierarchy; }
