@@ -25,7 +25,7 @@ public class RabbitController : MonoBehaviour {
 	float startHealth;
 	HealthBar healthBar;
 	SpriteRenderer sprite;
-	bool isDied;
+	public bool isDied;
 
 	void Awake() {
 		healthBar = transform.GetChild(0).GetComponent<HealthBar>();

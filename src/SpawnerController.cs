@@ -191,7 +191,7 @@ public class SpawnerController : MonoBehaviour
         int cnt = 0;
         foreach (Transform child in transform)
         {
-            if (child.gameObject.activeSelf)
+            if (child.gameObject.activeSelf && !child.GetComponent<RabbitController>().isDied)
             {
                 Vector3 curPos = child.transform.position;
                 if (curPos.x < -6)

@@ -22,7 +22,7 @@ public class ZoomIn : MonoBehaviour
             // Each frame closes one tenth of the remaining gap, so the growth slows as it nears
             // the target.
             curFontSize += (targetFontSize - curFontSize) / 10;
-            GetComponent<Text>().fontSize = (int)curFontSize;
+            GetComponent<Text>().fontSize = (int)Mathf.Round(curFontSize);
         }
     }
     public void Go()

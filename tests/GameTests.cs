@@ -96,6 +96,12 @@ public class GameTests {
 		Assert.Equal("Rabbits destroyed: 8", screen.destroyText.text);
 		Assert.Equal(50, screen.destroyText.fontSize);
 		Assert.Equal("NextButton,ShareButton", Buttons());
+		Level(1, 0, new Vector3(1, 1, 0.02f));
+		Frames(2);
+		Rabbits().Single().transform.position = new Vector3(-7, 0, 0);
+		Rabbits().Single().Hit(1);
+		Frames(30);
+		Assert.True(Shown);
 	}
 
 	[Fact]
@@ -187,7 +193,7 @@ public class GameTests {
 	[Fact]
 	public void Job13_ZoomIn_GrowsTowardHeightAndGoRestarts() {
 		Frames(100);
-		Assert.Equal(79, game.zombieLabel.fontSize);
+		Assert.Equal(80, game.zombieLabel.fontSize);
 		game.zombieLabel.GetComponent<ZoomIn>().Go();
 		Frames(1);
 		Assert.Equal(8, game.zombieLabel.fontSize);
