@@ -22,7 +22,6 @@ public class Sharer : MonoBehaviour {
 		// Pixels are read only after this frame has finished rendering.
 		yield return new WaitForEndOfFrame();
 
-		int width = (int)rt.rect.width;
 		int height = (int)rt.rect.height;
 		// A centred square of side height is captured. For example, height 600 on 1920x1080 reads
 		// from x 660, y 240.

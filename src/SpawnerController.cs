@@ -106,7 +106,7 @@ public class SpawnerController : MonoBehaviour
     public void generateRabbit()
     {
         float spawn_y = Random.Range(-spawnHeight / 2 + 0.1f, spawnHeight / 2) + transform.position.y;
-        Vector3 spawnPosition = (Vector3)spawnPositions[Random.Range(0, spawnPositions.Length)].position; ;
+        Vector3 spawnPosition = spawnPositions[Random.Range(0, spawnPositions.Length)].position;
         if (spawned < spawnCnt)
         {
             int idx = -1;
