@@ -42,7 +42,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job01_PlayLevel_RabbitsSpawnAndWalkLeft() {
+	public void PlayLevel_RabbitsSpawnAndWalkLeft() {
 		Frames(100);
 		var rabbit = Rabbits()[0];
 		float x = rabbit.transform.position.x;
@@ -51,7 +51,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job02_HitAndKill_TintAndBarForOneSecond_ThenOnePoint() {
+	public void HitAndKill_TintAndBarForOneSecond_ThenOnePoint() {
 		Level(1, 0, new Vector3(1, 3, 0.02f));
 		Frames(2);
 		var rabbit = Rabbits().Single();
@@ -74,7 +74,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job03_RabbitsGetThrough_LevelLostAndFrozen() {
+	public void RabbitsGetThrough_LevelLostAndFrozen() {
 		Level(12, 0, new Vector3(1, 1, 0.05f));
 		Example.Play(game, false);
 		Assert.Equal(0, game.citizens);
@@ -88,7 +88,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job04_Win_ResultScreenWithStarsAndFittedTexts() {
+	public void Win_ResultScreenWithStarsAndFittedTexts() {
 		Example.Play(game, true);
 		Assert.True(Shown);
 		Assert.Equal("3 stars", Stars());
@@ -105,7 +105,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job05_Bosses_EveryIntervalAndOnlyWithOne() {
+	public void Bosses_EveryIntervalAndOnlyWithOne() {
 		Level(4, 0, new Vector3(1, 1, 0.02f));
 		Frames(3);
 		Assert.Equal("0/4", game.zombieLabel.text);
@@ -116,7 +116,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job06_Hint_HoldsTheGameUntilItsButton() {
+	public void Hint_HoldsTheGameUntilItsButton() {
 		Frames(300);
 		Assert.False(game.dontShowHint);
 		Assert.True(game.hintScreen.GetComponent<Canvas>().enabled);
@@ -130,7 +130,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job07_Pause_HoldsSpawningAndMovement() {
+	public void Pause_HoldsSpawningAndMovement() {
 		Level(10, 0, new Vector3(1, 1, 0.02f));
 		Frames(2);
 		game.isPaused = true;
@@ -140,7 +140,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job08_NextAndRepeat_StartTheLevelAfresh() {
+	public void NextAndRepeat_StartTheLevelAfresh() {
 		Example.Play(game, true);
 		game.NextLevel();
 		Assert.False(Shown);
@@ -154,7 +154,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job09_Share_WritesThePngOfTheShareImage() {
+	public void Share_WritesThePngOfTheShareImage() {
 		Example.Play(game, true);
 		File.Delete("share.png");
 		screen.Share();
@@ -167,7 +167,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job10_Ad_ShownOnlyWhenLoaded() {
+	public void Ad_ShownOnlyWhenLoaded() {
 		var ad = Camera.main.GetComponent<AdmobAdvertisments>();
 		screen.ShowAd();
 		Assert.Equal(0, ad.shown);
@@ -177,7 +177,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job11_HideResultScreen() {
+	public void HideResultScreen() {
 		screen.setResult(3, 8, 0);
 		Assert.True(Shown);
 		screen.Hide();
@@ -185,13 +185,13 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job12_LocalizedLabel_UnknownKeyIsItself() {
+	public void LocalizedLabel_UnknownKeyIsItself() {
 		Assert.Equal("Next", screen.nextBtn.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
 		Assert.Equal("no_such_key", Localizator.s("no_such_key"));
 	}
 
 	[Fact]
-	public void Job13_ZoomIn_GrowsTowardHeightAndGoRestarts() {
+	public void ZoomIn_GrowsTowardHeightAndGoRestarts() {
 		Frames(100);
 		Assert.Equal(80, game.zombieLabel.fontSize);
 		game.zombieLabel.GetComponent<ZoomIn>().Go();
@@ -200,7 +200,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job14_OrderLayer_SortingOrderAndLifeStates() {
+	public void OrderLayer_SortingOrderAndLifeStates() {
 		Frames(2);
 		var bar = Rabbits()[0].transform.GetChild(0);
 		var layer = bar.GetComponent<OrderLayer>();
@@ -213,7 +213,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job15_StopAndRestartSpawning() {
+	public void StopAndRestartSpawning() {
 		Level(10, 0, new Vector3(1, 1, 0.02f));
 		Frames(2);
 		spawner.StopSpawn();
